@@ -375,7 +375,7 @@ namespace WeakPasswords
                     headerToolLabel.Text = CurrentBuild == Build.ForSales ? "Inspector" : "Falcon Identity Protection Deployment Planner";
                 }
 
-                if (stateMachine.CurrentState == StateMachine.State.Start)
+                if (stateMachine.CurrentState == StateMachine.State.SizingToolStarter)
                 {
                     headerToolLabel.Text = "Falcon Identity Protection Deployment Planner";
                 }

@@ -19,6 +19,8 @@ namespace WeakPasswords
     using System.Drawing.Drawing2D;
     using System.Web;
     using System.Web.Script.Serialization;
+    using System.Runtime.InteropServices;
+    using WeakPasswords.Html;
 
     public partial class MainWindow : Form
     {
@@ -46,6 +48,60 @@ namespace WeakPasswords
 
         StateMachine stateMachine = new StateMachine();
 
+        private const int WM_NCLBUTTONDOWN = 0xA1;
+        private const int ScrollHeightPadding = 20;                                                             // Pixels kept under a web page, and wake-ups between two state file writes
+        private const int FREE_SPACE_REQUIRED_IN_HARD_DISK_IN_GB = 10;
+        internal const int COMPUTERS_COUNT_WARNING_THRESHOLD = 1000;                                            // Also milliseconds per second of Frequency, see updateTimeToRun
+
+        private Dictionary<StateMachine.State, StateDescription> stateToDescription;
+        private Dictionary<ProgressPanelState, Label> progressLabels;
+
+        private ADTreeForm adTreeForm;
+        private OrganizationalUnitsTreeViewForm OU_Options;
+        private EulaForm eulaForm;
+
+        private List<int> ChildProcesses = new List<int>();
+        private readonly object synchronization = new object();
+
+        private volatile bool timerIsDown;
+        private int secondsToRun;
+        private int secondsLeftToRun;
+        private int maxNumberOfTriesToReachDC;
+        private int numberOfSamplesToTake;
+        private string scanTime;
+
+        private Dictionary<string, string> sizingToolResultsDict = new Dictionary<string, string>();
+        private int sizingToolNumberOfUsers;
+        private int sizingToolNumberOfTotalComputers;
+        private bool resultsZipDownloaded;
+
+        private int numberOfComputersBeingScanned;
+        private bool runTests;
+
+        [DllImport("user32.dll")]
+        private static extern int SendMessage(IntPtr hWnd, int Msg, int wParam, int lParam);
+        [DllImportAttribute("user32.dll")]
+        private static extern bool ReleaseCapture();
+
+        public enum Build
+        {
+            ForSales,
+            FalconIdentityProtectionDeploymentPlanner
+        }
+
+        /// <summary>
+        /// The steps of the progress panel, in flow order; None hides the panel.
+        /// </summary>
+        public enum ProgressPanelState
+        {
+            None,
+            ChooseDomain,
+            CheckRequirements,
+            ChooseHowLong,
+            Scan,
+            Results
+        }
+
         #endregion Fields
         #region Constructors
 
@@ -71,6 +127,107 @@ namespace WeakPasswords
         }
 
         #endregion Constructors
+
+        private void uiThreadInvoke(Action action)
+        {
+            // Invoke waits for the UI thread, so a worker sees the outcome of its action.
+            if (InvokeRequired)
+            {
+                Invoke(action);
+            }
+            else
+            {
+                action();
+            }
+        }
+
+        private void initNextButton()
+        {
+            nextButton.Click += new EventHandler(moveNext);
+            textedBackButton.Click += new EventHandler(moveBack);
+            noTextBackButton.Click += new EventHandler(moveBack);
+        }
+
+        private void initEulaWebContent()
+        {
+            eulaWebBrowser.DocumentText = new EulaHtmlContent(eulaWebBrowser.Height - ScrollHeightPadding).ToString();
+        }
+
+        /// <summary>
+        /// States that share a panel show different parts of it, see the VisibleChanged handlers.
+        /// </summary>
+        private void initCollections(out Dictionary<StateMachine.State, StateDescription> stateToDescription, out Dictionary<ProgressPanelState, Label> progressLabels)
+        {
+            stateToDescription = new Dictionary<StateMachine.State, StateDescription>()
+            {
+                { StateMachine.State.Eula, new StateDescription { Panel = sizingToolStarterPanel, NextButtonText = "Accept", BackButtonText = "Decline", ProgressPanelState = ProgressPanelState.None } },
+                { StateMachine.State.SizingToolStarter, new StateDescription { Panel = sizingToolStarterPanel, NextButtonText = "Get Started", HideBackButton = true, ProgressPanelState = ProgressPanelState.None } },
+                { StateMachine.State.SizingToolChooseDomain, new StateDescription { Panel = sizingToolChooseDCPanel, NextButtonText = "Next", ProgressPanelState = ProgressPanelState.ChooseDomain } },
+                { StateMachine.State.SizingToolCheckRequirements, new StateDescription { Panel = sizingToolChooseDCPanel, HideBackButton = true, ProgressPanelState = ProgressPanelState.CheckRequirements } },
+                { StateMachine.State.SizingToolChooseHowLong, new StateDescription { Panel = sizingToolChooseHowLongPanel, NextButtonText = "Start Scan", ProgressPanelState = ProgressPanelState.ChooseHowLong } },
+                { StateMachine.State.SizingToolWorking, new StateDescription { Panel = sizingToolChooseHowLongPanel, ProgressPanelState = ProgressPanelState.Scan } },
+                { StateMachine.State.SizingToolResults, new StateDescription { Panel = sizingToolResultsPanel, NextButtonText = "Next", ProgressPanelState = ProgressPanelState.Results } },
+                { StateMachine.State.SizingToolThankYouOfferInspector, new StateDescription { Panel = sizingToolResultsPanel, ProgressPanelState = ProgressPanelState.Results } }
+            };
+
+            progressLabels = new Dictionary<ProgressPanelState, Label>()
+            {
+                { ProgressPanelState.ChooseDomain, progressLabel_ChooseDomain },
+                { ProgressPanelState.CheckRequirements, progressLabel_CheckRequirements },
+                { ProgressPanelState.ChooseHowLong, progressLabel_ChooseHowLong },
+                { ProgressPanelState.Scan, progressLabel_Scan },
+                { ProgressPanelState.Results, progressLabel_Results }
+            };
+        }
+
+        /// <summary>
+        /// Steps up to the current one take the executed color, the later ones the other.
+        /// </summary>
+        private void SetProgressPanelState(ProgressPanelState progressPanelState)
+        {
+            progressPanel.Visible = progressPanelState != ProgressPanelState.None;
+            foreach (KeyValuePair<ProgressPanelState, Label> progressLabel in progressLabels)
+            {
+                progressLabel.Value.ForeColor = progressLabel.Key <= progressPanelState ? ProgressLabelExecutedColor : ProgressLabelNotYetExecutedColor;
+            }
+        }
+
+        private void nextButtonValidate()
+        {
+            // Choosing the domain needs a domain name to look up.
+            nextButton.Enabled = stateMachine.CurrentState != StateMachine.State.SizingToolChooseDomain || !string.IsNullOrEmpty(sizingToolDomainTextBox.Text);
+        }
+
+        private void sizingToolDomainTextBox_TextChanged(object sender, EventArgs e)
+        {
+            nextButtonValidate();
+        }
+
+        private IEnumerable<Control> PanelTwoControls()
+        {
+            return panelTwo.Controls.Cast<Control>().ToList();
+        }
+
+        /// <summary>
+        /// Runs on a worker thread: one thread samples each checked DC until the countdown ends,
+        /// then the results are processed and the wizard moves on to them.
+        /// </summary>
+        private void StartMonitoring()
+        {
+            uiThreadInvoke(initVariablesBeforeMonitoring);
+
+            List<Thread> threads = getCheckedDCNames().Select(dc => new Thread(() => startMonitoringDomainController(dc))).ToList();
+            threads.forEach(thread => thread.Start());
+
+            waitForThreadsAndWriteStateToFile(threads);
+            processResults();
+            moveNext(null, null);
+        }
+
+        private bool didThreadsFinish(List<Thread> threads)
+        {
+            return threads.All(thread => !thread.IsAlive);
+        }
 
         private void SizingToolResultsPanel_VisibleChanged(object sender, EventArgs e)
         {
@@ -113,6 +270,54 @@ namespace WeakPasswords
             }
 
             Logger.WriteLine("[SizingTool] Finished processing results...");
+        }
+
+        /// <summary>
+        /// Fills every token of the summary and shows the results page. processResults must have
+        /// run first, since the aggregated figures come from it.
+        /// </summary>
+        private void prepareSizingToolResultsPanel()
+        {
+            compliantDCs.Clear();
+            incompliantDCs.Clear();
+            foreach (PerformanceMonitor monitor in PerformanceMonitorsResults)
+            {
+                if (monitor.dcAgentRamCompliant && monitor.dcAgentCpuCompliant && monitor.dcAgentDiskCompliant)
+                    compliantDCs.Add(monitor.DomainController);
+                else
+                    incompliantDCs.Add(monitor.DomainController);
+            }
+
+            Func<string, float> aggregated = counterName => AggregatedResultsDictionary[counterName];
+            sizingToolResultsDict["___DOMAIN_NAME___"] = TreeViewUtils.CurrentDomain;
+            sizingToolResultsDict["___DEPLOYMENT_PLANNER_VERSION___"] = VERSION;
+            sizingToolResultsDict["___SCAN_TIME___"] = scanTime;
+            sizingToolResultsDict["___TOTAL_DC_NUMBER___"] = DomainUtils.numberOfDomainControllers.ToString();
+            sizingToolResultsDict["___SCANNED_DC_NUMBER___"] = PerformanceMonitorsResults.Count.ToString();
+            sizingToolResultsDict["___ACCOUNTS_NUMBER___"] = (sizingToolNumberOfUsers + sizingToolNumberOfTotalComputers).ToString();
+            sizingToolResultsDict["___COMPUTERS_NUMBER___"] = sizingToolNumberOfTotalComputers.ToString();
+            sizingToolResultsDict["___USERS_NUMBER___"] = sizingToolNumberOfUsers.ToString();
+            sizingToolResultsDict["___AGGREGATED_PPS___"] = string.Format("{0:0}", aggregated("Packets Sent/sec") + aggregated("Packets Received/sec"));
+            sizingToolResultsDict["___LDAP_BIND___"] = string.Format("{0:0}", aggregated("LDAP Successful Binds/sec"));
+            sizingToolResultsDict["___LDAP_SEARCH___"] = string.Format("{0:0}", aggregated("LDAP Searches/sec"));
+            sizingToolResultsDict["___KERB_AUTH___"] = string.Format("{0:0}", aggregated("KDC AS Requests"));
+            sizingToolResultsDict["___KERB_SERVICE_ACCESS___"] = string.Format("{0:0}", aggregated("KDC TGS Requests"));
+            sizingToolResultsDict["___NTLM_AUTH___"] = string.Format("{0:0}", aggregated("NTLM Authentications"));
+            sizingToolResultsDict["___NUM_OF_COMPLIANT_DCS___"] = compliantDCs.Count.ToString();
+
+            CollapsableCardHtmlContent summaryCard = new CollapsableCardHtmlContent("Summary",
+                new CardInnerTitle(compliantDCs.Count, PerformanceMonitorsResults.Count, "of the scanned domain controllers are compliant with the DC sensor"),
+                false, string.Format("<pre>{0}</pre>", HttpUtility.HtmlEncode(getSummaryText())));
+
+            IEnumerable<string> dcRows = compliantDCs.Select(dc => TableHtmlContent.createTableRow(dc, "Compliant"))
+                .Concat(incompliantDCs.Select(dc => TableHtmlContent.createTableRow(dc, "Not compliant")))
+                .Concat(unAvailableDcs.Select(dc => TableHtmlContent.createTableRow(dc.Key, "Unavailable: " + dc.Value)));
+            CollapsableCardHtmlContent domainControllersCard = new CollapsableCardHtmlContent("Domain Controllers",
+                new CardInnerTitle(PerformanceMonitorsResults.Count, DomainUtils.numberOfDomainControllers, "of the domain controllers were scanned"),
+                true, new ScrollableTableHtmlContent("Domain Controller", "Result", dcRows).ToString());
+
+            sizingToolWebBrowser.DocumentText = new ResultsHtmlContent(sizingToolWebBrowser.Height - ScrollHeightPadding,
+                new AccordionHtmlContent(new[] { summaryCard, domainControllersCard }).ToString()).ToString();
         }
 
         private void waitForThreadsAndWriteStateToFile(List<Thread> threads)
@@ -795,6 +1000,13 @@ namespace WeakPasswords
 
         internal System.Windows.Forms.Timer dotsTimer = new System.Windows.Forms.Timer();
         private eDotsState dotsState = eDotsState.ThreeDots;
+        private enum eDotsState
+        {
+            oneDot,
+            twoDots,
+            ThreeDots
+        }
+
         private void RoundLabel(Label label)
         {
             GraphicsPath grPath = new GraphicsPath();
