@@ -181,14 +181,16 @@ namespace WeakPasswords
         }
 
         /// <summary>
-        /// Steps up to the current one take the executed color, the later ones the other.
+        /// Steps before the current one take the executed color, the current one black and the
+        /// later ones the not yet executed color.
         /// </summary>
         private void SetProgressPanelState(ProgressPanelState progressPanelState)
         {
             progressPanel.Visible = progressPanelState != ProgressPanelState.None;
             foreach (KeyValuePair<ProgressPanelState, Label> progressLabel in progressLabels)
             {
-                progressLabel.Value.ForeColor = progressLabel.Key <= progressPanelState ? ProgressLabelExecutedColor : ProgressLabelNotYetExecutedColor;
+                progressLabel.Value.ForeColor = progressLabel.Key < progressPanelState ? ProgressLabelExecutedColor
+                    : progressLabel.Key == progressPanelState ? Color.Black : ProgressLabelNotYetExecutedColor;
             }
         }
 

@@ -151,9 +151,17 @@ namespace System.DirectoryServices
             }
             finally
             {
-                if (connection.Connected)
+                // Novell's Disconnect at times fails while its reader thread shuts down; by then
+                // the entries are read, so that failure is let go.
+                try
                 {
-                    connection.Disconnect();
+                    if (connection.Connected)
+                    {
+                        connection.Disconnect();
+                    }
+                }
+                catch (NullReferenceException)
+                {
                 }
             }
         }
