@@ -50,7 +50,7 @@ namespace WeakPasswords.Tests
         }
 
         [Fact]
-        public void AScanSamplesEveryCheckedDCUntilStoppedAndMovesOnToTheResults()
+        public async Task AScanSamplesEveryCheckedDCUntilStoppedAndMovesOnToTheResults()
         {
             TreeViewUtils.CurrentDomain = "corp.test";
             MainWindow window = openWindow();
@@ -66,7 +66,7 @@ namespace WeakPasswords.Tests
             List<PerformanceMonitor> monitors = Private.Get<List<PerformanceMonitor>>(window, "PerformanceMonitorsResults");
             UiThread.WaitFor(() => monitors.Count == 2 && monitors.All(monitor => monitor.sampleCounter >= 5), 60);
             UiThread.Run(() => Private.Call(window, "stopScanningButton_Click", Private.Get<Button>(window, "stopScanningButton"), EventArgs.Empty));
-            scan.Wait(TimeSpan.FromSeconds(60));
+            await scan;
 
             UiThread.WaitFor(() => Private.Get<StateMachine>(window, "stateMachine").CurrentState == StateMachine.State.SizingToolResults);
             Assert.Equal(new[] { "dc1.corp.test", "dc2.corp.test" }, monitors.Select(monitor => monitor.DomainController.ToLower()).OrderBy(dc => dc));
@@ -168,6 +168,34 @@ namespace WeakPasswords.Tests
 
             Assert.Equal("Failed to initialize monitor for this DC", Private.Get<Dictionary<string, string>>(window, "unAvailableDcs")["nosuch.invalid"]);
             UiThread.Run(() => window.Dispose());
+        }
+
+        [Fact]
+        public void WhenTheFirstCheckedDCCannotBeReadTheRequirementsCheckSaysSo()
+        {
+            MainWindow window = openWindow();
+            ADTreeForm tree = UiThread.Run(() => new ADTreeForm());
+            Private.Set(tree, "CheckedDCs", new List<string> { "nosuch.invalid", "dc1.corp.test" });
+            Private.Set(window, "adTreeForm", tree);
+
+            Assert.False((bool)Private.Call(window, "userCanReadPerformanceCounters"));
+
+            Assert.StartsWith("An error has occurred", UiThread.Run(() => Private.Get<Label>(window, "label45").Text));
+            UiThread.Run(() => window.Dispose());
+        }
+
+        [Fact]
+        public void TheStateFileKeepsTheMonitorsAndTheirSamples()
+        {
+            PerformanceMonitor monitor = new PerformanceMonitor("dc1.corp.test");
+            monitor.sample();
+
+            SerializerUtils.WriteStateToFile(new List<PerformanceMonitor> { monitor, new PerformanceMonitor("dc2.corp.test") });
+            List<PerformanceMonitor> read = SerializerUtils.ReadPerformanceMonitorsFromFile();
+
+            Assert.Equal(new[] { "dc1.corp.test", "dc2.corp.test" }, read.Select(m => m.DomainController));
+            Assert.Equal(monitor.PerformanceCounters.Select(counter => counter.counterName), read[0].PerformanceCounters.Select(counter => counter.counterName));
+            Assert.Equal(1, read[0].sampleCounter);
         }
 
         [Fact]
