@@ -10,8 +10,6 @@ namespace WeakPasswords
     /// </summary>
     public class EulaForm : Form
     {
-        private const int ScrollHeightPadding = 20;
-
         private System.ComponentModel.IContainer components = null;
         private WebBrowser eulaWebBrowser;
         private Button CloseButton;
@@ -19,7 +17,7 @@ namespace WeakPasswords
         public EulaForm()
         {
             InitializeComponent();
-            eulaWebBrowser.DocumentText = new EulaHtmlContent(eulaWebBrowser.Height - ScrollHeightPadding).ToString();
+            eulaWebBrowser.DocumentText = new EulaHtmlContent(eulaWebBrowser.Height - MainWindow.ScrollHeightPadding).ToString();
         }
 
         private void Close_Click(object sender, EventArgs e)

@@ -49,7 +49,7 @@ namespace WeakPasswords
         StateMachine stateMachine = new StateMachine();
 
         private const int WM_NCLBUTTONDOWN = 0xA1;
-        private const int ScrollHeightPadding = 20;                                                             // Pixels kept under a web page, and wake-ups between two state file writes
+        internal const int ScrollHeightPadding = 20;                                                            // Pixels kept under a web page, and wake-ups between two state file writes
         private const int FREE_SPACE_REQUIRED_IN_HARD_DISK_IN_GB = 10;
         internal const int COMPUTERS_COUNT_WARNING_THRESHOLD = 1000;                                            // Also milliseconds per second of Frequency, see updateTimeToRun
 
