@@ -8,6 +8,8 @@ namespace System.DirectoryServices
 {
     public class DirectoryEntry
     {
+        private static readonly Dictionary<string, LdapConnection> connections = new Dictionary<string, LdapConnection>(StringComparer.OrdinalIgnoreCase);
+
         private readonly string host;
         private string dn;
         private readonly bool isRootDse;
@@ -110,59 +112,60 @@ namespace System.DirectoryServices
         }
 
         /// <summary>
-        /// One search on its own connection. Referrals are skipped, and reaching sizeLimit (0 = none)
+        /// One search on the host's connection. Referrals are skipped, and reaching sizeLimit (0 = none)
         /// ends the search with the entries read so far, as on Windows.
         /// </summary>
         internal static List<LdapEntry> Search(string host, string baseDn, int scope, string filter, string[] attributes, int sizeLimit)
         {
-            var connection = new LdapConnection();
-            try
+            LdapConnection connection = ConnectionTo(host);
+            LdapSearchConstraints constraints = connection.SearchConstraints;
+            constraints.MaxResults = sizeLimit;
+            constraints.ReferralFollowing = false;
+            LdapSearchResults results = connection.Search(baseDn, scope, filter, attributes, false, constraints);
+
+            // Samba ignores the size limit the request carries, so it is also kept here.
+            var entries = new List<LdapEntry>();
+            while ((sizeLimit == 0 || entries.Count < sizeLimit) && results.hasMore())
             {
-                connection.Connect(host, 389);
-                string user = Environment.GetEnvironmentVariable("LDAP_USER");
-                if (!string.IsNullOrEmpty(user))
-                {
-                    connection.Bind(LdapConnection.Ldap_V3, user, Environment.GetEnvironmentVariable("LDAP_PASSWORD") ?? "");
-                }
-
-                LdapSearchConstraints constraints = connection.SearchConstraints;
-                constraints.MaxResults = sizeLimit;
-                constraints.ReferralFollowing = false;
-                LdapSearchResults results = connection.Search(baseDn, scope, filter, attributes, false, constraints);
-
-                // Samba ignores the size limit the request carries, so it is also kept here.
-                var entries = new List<LdapEntry>();
-                while ((sizeLimit == 0 || entries.Count < sizeLimit) && results.hasMore())
-                {
-                    try
-                    {
-                        entries.Add(results.next());
-                    }
-                    catch (LdapReferralException)
-                    {
-                    }
-                    catch (LdapException e) when (e.ResultCode == LdapException.SIZE_LIMIT_EXCEEDED)
-                    {
-                        break;
-                    }
-                }
-
-                return entries;
-            }
-            finally
-            {
-                // Novell's Disconnect at times fails while its reader thread shuts down; by then
-                // the entries are read, so that failure is let go.
                 try
                 {
-                    if (connection.Connected)
-                    {
-                        connection.Disconnect();
-                    }
+                    entries.Add(results.next());
                 }
-                catch (NullReferenceException)
+                catch (LdapReferralException)
                 {
                 }
+                catch (LdapException e) when (e.ResultCode == LdapException.SIZE_LIMIT_EXCEEDED)
+                {
+                    break;
+                }
+            }
+
+            return entries;
+        }
+
+        /// <summary>
+        /// The host's one connection, opened and bound as LDAP_USER on first use and kept open for
+        /// the program's life.
+        /// </summary>
+        private static LdapConnection ConnectionTo(string host)
+        {
+            lock (connections)
+            {
+                LdapConnection connection;
+                if (!connections.TryGetValue(host, out connection))
+                {
+                    connection = new LdapConnection();
+                    connection.Connect(host, 389);
+                    string user = Environment.GetEnvironmentVariable("LDAP_USER");
+                    if (!string.IsNullOrEmpty(user))
+                    {
+                        connection.Bind(LdapConnection.Ldap_V3, user, Environment.GetEnvironmentVariable("LDAP_PASSWORD") ?? "");
+                    }
+
+                    connections.Add(host, connection);
+                }
+
+                return connection;
             }
         }
     }
