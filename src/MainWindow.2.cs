@@ -55,7 +55,7 @@ namespace WeakPasswords
                     {
                         if (adTreeForm == null)
                         {
-                            initADTree(false);
+                            uiThreadInvoke(() => initADTree(false));
                         }
                     }
                     if (stateMachine.CurrentState == StateMachine.State.SizingToolResults)

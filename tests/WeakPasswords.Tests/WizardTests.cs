@@ -50,6 +50,32 @@ namespace WeakPasswords.Tests
         }
 
         [Fact]
+        public void NextAtOnceOnChooseDomainBuildsTheTreeOnTheUiThreadAndReachesChooseHowLong()
+        {
+            RegistryUtils.saveSetting("EulaAccepted", true);
+            Environment.SetEnvironmentVariable("USERDNSDOMAIN", "corp.test");
+            MainWindow window = UiThread.Run(() => new MainWindow(MainWindow.Build.FalconIdentityProtectionDeploymentPlanner));
+            try
+            {
+                UiThread.Run(() => window.Show());
+                UiThread.WaitFor(() => stateOf(window) == State.SizingToolStarter);
+                UiThread.Run(() => Private.Get<Button>(window, "nextButton").PerformClick());
+                UiThread.WaitFor(() => stateOf(window) == State.SizingToolChooseDomain);
+
+                UiThread.Run(() => Private.Get<Button>(window, "nextButton").PerformClick());
+
+                UiThread.WaitFor(() => stateOf(window) == State.SizingToolChooseHowLong);
+                // The tree's window belongs to the UI thread, not to the worker that Next runs on.
+                TreeView tree = Private.Get<ADTreeForm>(window, "adTreeForm").ADTreeView;
+                Assert.True(UiThread.Run(() => tree.IsHandleCreated && !tree.InvokeRequired));
+            }
+            finally
+            {
+                UiThread.Run(() => window.Dispose());
+            }
+        }
+
+        [Fact]
         public void DecliningTheAgreementClosesTheWindow()
         {
             RegistryUtils.saveSetting("EulaAccepted", false);
