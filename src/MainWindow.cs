@@ -333,7 +333,10 @@ namespace WeakPasswords
                 // Frequency milliseconds.
                 if (++numOfTimeStateWasNotWrittenToFile % ScrollHeightPadding == 0)
                 {
-                    SerializerUtils.WriteStateToFile(PerformanceMonitorsResults);
+                    lock (synchronization)
+                    {
+                        SerializerUtils.WriteStateToFile(PerformanceMonitorsResults);
+                    }
                 }
             }
         }
@@ -353,7 +356,10 @@ namespace WeakPasswords
                         dc, monitor.FreeHDDInGB, FREE_SPACE_REQUIRED_IN_HARD_DISK_IN_GB);
             }
             int iteration = 0;
-            PerformanceMonitorsResults.Add(monitor);
+            lock (synchronization)
+            {
+                PerformanceMonitorsResults.Add(monitor);
+            }
             while (!timerIsDown)
             {
                 Logger.WriteLine("Sampling monitor {0} - iteration {1}", dc, iteration);
@@ -401,8 +407,11 @@ namespace WeakPasswords
                     if (monitor.numberOfTriesToReachDC >= maxNumberOfTriesToReachDC)
                     {
                         Logger.WriteLine("Monitor for {0} - monitor.numberOfTriesToReachDC={1} - DC is unreachable", monitor.DomainController, monitor.numberOfTriesToReachDC);
-                        unAvailableDcs.Add(monitor.DomainController, "DC is unreachable");
-                        PerformanceMonitorsResults.Remove(monitor);
+                        lock (synchronization)
+                        {
+                            unAvailableDcs.Add(monitor.DomainController, "DC is unreachable");
+                            PerformanceMonitorsResults.Remove(monitor);
+                        }
 
                         return;
                     }
@@ -420,12 +429,18 @@ namespace WeakPasswords
             if (monitor.sampleCounter < 5)
             {
                 Logger.WriteLine("[SizingTool] Not enough samples for DC {0}", monitor.DomainController);
-                unAvailableDcs.Add(monitor.DomainController, "Not enough samples taken");
-                PerformanceMonitorsResults.Remove(monitor);
+                lock (synchronization)
+                {
+                    unAvailableDcs.Add(monitor.DomainController, "Not enough samples taken");
+                    PerformanceMonitorsResults.Remove(monitor);
+                }
                 return;
             }
 
-            unAvailableDcs.forEach(unavailableDc => Logger.WriteLine("Unavailable DC: " + unavailableDc.Key));
+            lock (synchronization)
+            {
+                unAvailableDcs.forEach(unavailableDc => Logger.WriteLine("Unavailable DC: " + unavailableDc.Key));
+            }
 
             Logger.WriteLine("[SizingTool] Processing results of {0}", monitor.DomainController);
             // Compatibility is judged against the 80% resource ceiling, and the check must come
@@ -579,7 +594,10 @@ namespace WeakPasswords
             }
             // Uses the indexer rather than Add, so a DC that has already been recorded is
             // overwritten instead of causing an exception.
-            unAvailableDcs[domainController] = "Failed to initialize monitor for this DC";
+            lock (synchronization)
+            {
+                unAvailableDcs[domainController] = "Failed to initialize monitor for this DC";
+            }
             return null;
         }
 
