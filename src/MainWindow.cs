@@ -557,7 +557,7 @@ namespace WeakPasswords
         {
             int maxNumberOfTriesToCreateMonitor = 5;
             int numberOfCreationTries = 0;
-            // With the post-increment the body runs exactly five times, and the sleep happens only
+            // With the post-increment the body runs at most five times, and the sleep happens only
             // between tries, never after the last one.
             while (numberOfCreationTries++ < maxNumberOfTriesToCreateMonitor)
             {
@@ -574,11 +574,12 @@ namespace WeakPasswords
                         Logger.WriteLine("[SizingTool]: User does not have permissions to run Deployment Planner\r\nException: {0}", ex);
                         // Serialises threads that hit a permission error at the same time, so that
                         // each one's request to show the dialog and close the form is made in
-                        // turn.
+                        // turn. The form is closing, so this DC is not tried again.
                         lock (synchronization)
                         {
                             popPermissionDeniedErrorBox();
                         }
+                        break;
                     }
 
                     if (numberOfCreationTries < maxNumberOfTriesToCreateMonitor)
