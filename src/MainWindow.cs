@@ -532,6 +532,8 @@ namespace WeakPasswords
                     // budget, so DCs that needed later rounds get fewer tries during sampling.
                     monitor.numberOfTriesToReachDC = counter;
                     monitors.Add(monitor);
+                    // An earlier round may have recorded this DC as failed to initialize.
+                    unAvailableDcs.Remove(dc);
                 }
                 counter++;
                 dcsToHandle.Clear();
