@@ -290,7 +290,8 @@ namespace WeakPasswords
                     incompliantDCs.Add(monitor.DomainController);
             }
 
-            Func<string, float> aggregated = counterName => AggregatedResultsDictionary[counterName];
+            // A counter that no scanned DC gave, as when every DC is unavailable, counts as 0.
+            Func<string, float> aggregated = counterName => AggregatedResultsDictionary.ContainsKey(counterName) ? AggregatedResultsDictionary[counterName] : 0;
             sizingToolResultsDict["___DOMAIN_NAME___"] = TreeViewUtils.CurrentDomain;
             sizingToolResultsDict["___DEPLOYMENT_PLANNER_VERSION___"] = VERSION;
             sizingToolResultsDict["___SCAN_TIME___"] = scanTime;
@@ -620,10 +621,9 @@ namespace WeakPasswords
 
             Dictionary<string, float[]> movingAvgResults = new Dictionary<string, float[]>();
 
-            // Average() throws on an empty sequence, so this needs at least one monitor left in
-            // PerformanceMonitorsResults. The cast truncates, for example samples of 5, 6 and 6
-            // average 5.67 and become 5.
-            int avgOfNumberSamplesTaken = (int)PerformanceMonitorsResults.Select(res => res.sampleCounter).Average();
+            // With no monitor left in PerformanceMonitorsResults the average is 0. The cast
+            // truncates, for example samples of 5, 6 and 6 average 5.67 and become 5.
+            int avgOfNumberSamplesTaken = (int)PerformanceMonitorsResults.Select(res => res.sampleCounter).DefaultIfEmpty().Average();
             Logger.WriteLine("[SizingTool] Average number of samples taken in each DC: {0}", avgOfNumberSamplesTaken);
 
             foreach (PerformanceMonitor res in PerformanceMonitorsResults)
@@ -648,8 +648,8 @@ namespace WeakPasswords
                 Logger.WriteLine("[SizingTool] Finished aggregating results for DC: {0}", res.DomainController);
             }
 
-            // Guards the division below; a zero average only occurs when every monitor took no
-            // samples.
+            // Guards the division below; a zero average only occurs when no monitor is left or
+            // every monitor took no samples.
             avgOfNumberSamplesTaken = avgOfNumberSamplesTaken == 0 ? 1 : avgOfNumberSamplesTaken;
 
             // Each counter becomes its summed moving-average values divided by the mean sample

@@ -59,6 +59,23 @@ namespace WeakPasswords.Tests
         }
 
         [Fact]
+        public void WhenEveryDCIsUnavailableTheResultsHoldOnlyTheirRows()
+        {
+            TreeViewUtils.CurrentDomain = "corp.test";
+            MainWindow window = windowWithResults();
+            Private.Get<Dictionary<string, string>>(window, "unAvailableDcs")["dc1.corp.test"] = "Not enough samples taken";
+
+            Private.Call(window, "processResults");
+            UiThread.Run(() => Private.Call(window, "prepareSizingToolResultsPanel"));
+            string summary = (string)Private.Call(window, "getSummaryText");
+
+            Assert.Contains("# of scanned Domain Controllers: 0\r\n", summary);
+            Assert.Contains("# LDAP Search/sec: 0\r\n", summary);
+            Assert.Equal(new[] { "DC1" }, Private.Get<List<Dictionary<string, string>>>(window, "resultsDictionaryList").Select(row => row["dcName"]));
+            UiThread.Run(() => window.Dispose());
+        }
+
+        [Fact]
         public void AnUnavailableRowHasTheColumnsOfAScoredRowInTheSameOrder()
         {
             MainWindow window = windowWithResults();
