@@ -49,9 +49,10 @@ namespace WeakPasswords
         StateMachine stateMachine = new StateMachine();
 
         private const int WM_NCLBUTTONDOWN = 0xA1;
-        internal const int ScrollHeightPadding = 20;                                                            // Pixels kept under a web page, and wake-ups between two state file writes
+        internal const int ScrollHeightPadding = 20;                                                            // Pixels kept under a web page
+        private const int SLEEPS_BETWEEN_STATE_FILE_WRITES = 20;
         private const int FREE_SPACE_REQUIRED_IN_HARD_DISK_IN_GB = 10;
-        internal const int COMPUTERS_COUNT_WARNING_THRESHOLD = 1000;                                            // Also milliseconds per second of Frequency, see updateTimeToRun
+        internal const int COMPUTERS_COUNT_WARNING_THRESHOLD = 1000;
 
         private Dictionary<StateMachine.State, StateDescription> stateToDescription;
         private Dictionary<ProgressPanelState, Label> progressLabels;
@@ -329,10 +330,10 @@ namespace WeakPasswords
             while (!didThreadsFinish(threads))
             {
                 Thread.Sleep(Frequency);
-                // The state file is written only on every ScrollHeightPadding-th wake-up, and each
-                // wake-up is one Frequency apart, so saves happen every ScrollHeightPadding ×
-                // Frequency milliseconds.
-                if (++numOfTimeStateWasNotWrittenToFile % ScrollHeightPadding == 0)
+                // The state file is written only on every SLEEPS_BETWEEN_STATE_FILE_WRITES-th
+                // wake-up, and each wake-up is one Frequency apart, so saves happen every
+                // SLEEPS_BETWEEN_STATE_FILE_WRITES × Frequency milliseconds.
+                if (++numOfTimeStateWasNotWrittenToFile % SLEEPS_BETWEEN_STATE_FILE_WRITES == 0)
                 {
                     lock (synchronization)
                     {
@@ -694,10 +695,9 @@ namespace WeakPasswords
             scanTime = chooseHowLongDropList.SelectedItem.ToString();
             secondsLeftToRun = secondsToRun;
 
-            // Divides the sampling interval by COMPUTERS_COUNT_WARNING_THRESHOLD before dividing
-            // the run time by it, so the sample cap scales with that constant; integer division
-            // truncates at each step, and a divisor result of zero would throw.
-            numberOfSamplesToTake = secondsLeftToRun / (Frequency / COMPUTERS_COUNT_WARNING_THRESHOLD);      // Max number of samples
+            // The sampling interval is turned from milliseconds into seconds before the run time is
+            // divided by it; integer division truncates at each step.
+            numberOfSamplesToTake = secondsLeftToRun / (Frequency / 1000);      // Max number of samples
             // Each failed sample costs one Frequency-long sleep, so 60 tries at the default
             // 60-second Frequency keep retrying a DC for about one hour; at the 3-second test
             // Frequency it is about three minutes.
