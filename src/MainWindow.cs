@@ -765,6 +765,16 @@ namespace WeakPasswords
             catch (Exception e)
             {
                 Logger.WriteLine("Deployment planner failed with error {0}", e.Message);
+                if (showADTreeForm)
+                {
+                    uiThreadInvoke(() =>
+                    {
+                        label_ChooseDC.Enabled = true;
+                        showADTreePictureBox.Enabled = true;
+                        nextButton.Enabled = true;
+                        textedBackButton.Enabled = true;
+                    });
+                }
             }
         }
 
