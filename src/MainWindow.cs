@@ -748,8 +748,10 @@ namespace WeakPasswords
                 if (adTreeForm.ADTreeView.Nodes.Count > 0)
                     adTreeForm.ADTreeView.Nodes[0].Expand();
 
-                // The handlers are subscribed on every call, so a tree that is reused collects
-                // duplicate subscriptions, and each event then fires once per earlier call.
+                // The handlers are taken off before they are subscribed, so a tree that is reused
+                // keeps one subscription each.
+                adTreeForm.DCS_Calculated -= new ADTreeForm.DCSelectedEventHandler(AdTreeForm_DCS_Calculated);
+                adTreeForm.DCS_Selected -= new ADTreeForm.DCSelectedEventHandler(AdTreeForm_DCS_Selected);
                 adTreeForm.DCS_Calculated += new ADTreeForm.DCSelectedEventHandler(AdTreeForm_DCS_Calculated);
                 adTreeForm.DCS_Selected += new ADTreeForm.DCSelectedEventHandler(AdTreeForm_DCS_Selected);
                 if (showADTreeForm)
