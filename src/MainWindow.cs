@@ -496,6 +496,12 @@ namespace WeakPasswords
 
         private void initVariablesBeforeMonitoring()
         {
+            // A scan started again after Back from the results begins without the last one's.
+            timerIsDown = false;
+            PerformanceMonitorsResults.Clear();
+            unAvailableDcs.Clear();
+            AggregatedResultsDictionary.Clear();
+            resultsZipDownloaded = false;
             updateTimeToRun();
             sizingToolMaximumResourcesPercentage = 0.8f;
             sizingToolCountDownTimer.Start();

@@ -49,26 +49,39 @@ namespace WeakPasswords.Tests
             return monitor;
         }
 
+        /// <summary>
+        /// Runs a scan of the DCs that the window's tree holds, stops it as soon as every DC has
+        /// five samples of its own and waits for the results.
+        /// </summary>
+        private static async Task<List<PerformanceMonitor>> scanUntilStopped(MainWindow window, int howLong)
+        {
+            List<PerformanceMonitor> monitors = Private.Get<List<PerformanceMonitor>>(window, "PerformanceMonitorsResults");
+            List<PerformanceMonitor> earlier = monitors.ToList();
+            UiThread.Run(() =>
+            {
+                Private.Get<StateMachine>(window, "stateMachine").CurrentState = StateMachine.State.SizingToolWorking;
+                Private.Get<ComboBox>(window, "chooseHowLongDropList").SelectedIndex = howLong;
+            });
+
+            Task scan = Task.Run(() => Private.Call(window, "StartMonitoring"));
+            // The window is not shown, so the stop button is clicked as soon as five samples are in.
+            UiThread.WaitFor(() => monitors.Count == 2 && monitors.All(monitor => !earlier.Contains(monitor) && monitor.sampleCounter >= 5), 60);
+            UiThread.Run(() => Private.Call(window, "stopScanningButton_Click", Private.Get<Button>(window, "stopScanningButton"), EventArgs.Empty));
+            await scan;
+
+            UiThread.WaitFor(() => Private.Get<StateMachine>(window, "stateMachine").CurrentState == StateMachine.State.SizingToolResults);
+            return monitors;
+        }
+
         [Fact]
         public async Task AScanSamplesEveryCheckedDCUntilStoppedAndMovesOnToTheResults()
         {
             TreeViewUtils.CurrentDomain = "corp.test";
             MainWindow window = openWindow();
-            UiThread.Run(() =>
-            {
-                Private.Set(window, "adTreeForm", new ADTreeForm());
-                Private.Get<StateMachine>(window, "stateMachine").CurrentState = StateMachine.State.SizingToolWorking;
-                Private.Get<ComboBox>(window, "chooseHowLongDropList").SelectedIndex = 4;
-            });
+            UiThread.Run(() => Private.Set(window, "adTreeForm", new ADTreeForm()));
 
-            Task scan = Task.Run(() => Private.Call(window, "StartMonitoring"));
-            // The window is not shown, so the stop button is clicked as soon as five samples are in.
-            List<PerformanceMonitor> monitors = Private.Get<List<PerformanceMonitor>>(window, "PerformanceMonitorsResults");
-            UiThread.WaitFor(() => monitors.Count == 2 && monitors.All(monitor => monitor.sampleCounter >= 5), 60);
-            UiThread.Run(() => Private.Call(window, "stopScanningButton_Click", Private.Get<Button>(window, "stopScanningButton"), EventArgs.Empty));
-            await scan;
+            List<PerformanceMonitor> monitors = await scanUntilStopped(window, 4);
 
-            UiThread.WaitFor(() => Private.Get<StateMachine>(window, "stateMachine").CurrentState == StateMachine.State.SizingToolResults);
             Assert.Equal(new[] { "dc1.corp.test", "dc2.corp.test" }, monitors.Select(monitor => monitor.DomainController.ToLower()).OrderBy(dc => dc));
             Assert.All(monitors, monitor =>
             {
@@ -78,6 +91,18 @@ namespace WeakPasswords.Tests
             });
             Assert.Equal(2, Private.Get<List<Dictionary<string, string>>>(window, "resultsDictionaryList").Count);
             Assert.StartsWith("0 days 0 hours 0 minutes", Private.Get<string>(window, "scanTime"));
+
+            // Back from the results and a second scan, of one hour and sampled faster, start afresh.
+            UiThread.Run(() => Private.Call(window, "moveBack", null, EventArgs.Empty));
+            UiThread.WaitFor(() => Private.Get<StateMachine>(window, "stateMachine").CurrentState == StateMachine.State.SizingToolChooseDomain);
+            Private.Set(window, "Frequency", 1000);
+            List<PerformanceMonitor> first = monitors.ToList();
+
+            monitors = await scanUntilStopped(window, 3);
+
+            Assert.Empty(monitors.Intersect(first));
+            Assert.Empty(Private.Get<Dictionary<string, string>>(window, "unAvailableDcs"));
+            Assert.Equal(2, Private.Get<List<Dictionary<string, string>>>(window, "resultsDictionaryList").Count);
             UiThread.Run(() => window.Dispose());
         }
 
