@@ -42,15 +42,15 @@ namespace WeakPasswords
         }
 
         /// <summary>
-        /// Extracts only the first entry. An empty archive throws. OpenWrite does not truncate, so
-        /// a longer existing output file keeps its trailing bytes.
+        /// Extracts only the first entry, in place of any file already at the output path. An
+        /// empty archive throws.
         /// </summary>
         public static async Task extractZip(string zipPath, string outputPath)
         {
             using (var file = File.OpenRead(zipPath))
             using (var zip = new ZipArchive(file, ZipArchiveMode.Read))
             using (var readStream = zip.Entries.FirstOrDefault().Open())
-            using (var writeStream = File.OpenWrite(outputPath))
+            using (var writeStream = File.Create(outputPath))
                 await readStream.CopyToAsync(writeStream);
         }
 

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Threading.Tasks;
 using WeakPasswords.Html;
 using Xunit;
 
@@ -73,6 +76,24 @@ namespace WeakPasswords.Tests
             Assert.Contains("# LDAP Search/sec: 0\r\n", summary);
             Assert.Equal(new[] { "DC1" }, Private.Get<List<Dictionary<string, string>>>(window, "resultsDictionaryList").Select(row => row["dcName"]));
             UiThread.Run(() => window.Dispose());
+        }
+
+        [Fact]
+        public async Task ExtractingAZipReplacesALongerFileWhole()
+        {
+            string zipPath = Path.GetTempFileName(), outputPath = Path.GetTempFileName();
+            using (ZipArchive archive = new ZipArchive(File.Create(zipPath), ZipArchiveMode.Create))
+            using (StreamWriter writer = new StreamWriter(archive.CreateEntry("entry.txt").Open()))
+            {
+                writer.Write("new");
+            }
+            File.WriteAllText(outputPath, "older and longer");
+
+            await Utils.extractZip(zipPath, outputPath);
+
+            Assert.Equal("new", File.ReadAllText(outputPath));
+            File.Delete(zipPath);
+            File.Delete(outputPath);
         }
 
         [Fact]
