@@ -141,6 +141,7 @@ namespace WeakPasswords
             this.Name = "SaveResultsPopUp";
             this.Text = "SaveResultsPopUp";
             this.MouseDown += new MouseEventHandler(this.SaveResultsPopUp_MouseDown);
+            this.Paint += new PaintEventHandler(this.SaveResultsPopUp_Paint);
             this.ResumeLayout(false);
         }
     }
