@@ -34,7 +34,10 @@ namespace WeakPasswords.Controls
                 gp.AddArc(Width - innerRoundRectHeight - margin, margin, innerRoundRectHeight, innerRoundRectHeight,
                     270, 180);
                 gp.CloseFigure();
-                e.Graphics.FillPath(Checked ? new SolidBrush(Color.FromArgb(25, 118, 210)) : Brushes.LightGray, gp);
+                using (var trackBrush = new SolidBrush(Checked ? Color.FromArgb(25, 118, 210) : Color.LightGray))
+                {
+                    e.Graphics.FillPath(trackBrush, gp);
+                }
 
                 // The knob is Height minus 16, or 19px at the default size. It sits 8px from the
                 // left edge when unchecked and 8px from the right when checked.
