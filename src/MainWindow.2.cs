@@ -315,7 +315,10 @@ namespace WeakPasswords
 
         public void getNumberOfTotalComputersInCheckedNodes(List<string> checkedPaths)
         {
-            OU_Options.getCheckedNodes(OU_Options.OUsTreeView.Nodes[0], checkedPaths);
+            if (OU_Options.OUsTreeView.Nodes.Count > 0)
+            {
+                OU_Options.getCheckedNodes(OU_Options.OUsTreeView.Nodes[0], checkedPaths);
+            }
             // An empty checked list means the whole domain is counted.
             numberOfComputersBeingScanned = checkedPaths.Count == 0 ? numberOfTotalComputers() : TreeViewUtils.numberOfComputersInGivenDirectoryEntries(checkedPaths);
         }
@@ -569,9 +572,9 @@ namespace WeakPasswords
                 Process proc = Process.GetProcessById(pid);
                 proc.Kill();
             }
-            catch (ArgumentException)
+            catch (Exception e) when (e is ArgumentException || e is InvalidOperationException || e is Win32Exception)
             {
-                // Process already exited.
+                // Process already exited, or exited before it could be killed.
             }
         }
 
