@@ -65,7 +65,8 @@ namespace WeakPasswords.Tests
 
             Task scan = Task.Run(() => Private.Call(window, "StartMonitoring"));
             // The window is not shown, so the stop button is clicked as soon as five samples are in.
-            UiThread.WaitFor(() => monitors.Count == 2 && monitors.All(monitor => !earlier.Contains(monitor) && monitor.sampleCounter >= 5), 60);
+            // ToArray copies the list without the enumerator that the sampling threads' adds would break.
+            UiThread.WaitFor(() => monitors.ToArray().Count(monitor => !earlier.Contains(monitor) && monitor.sampleCounter >= 5) == 2, 60);
             UiThread.Run(() => Private.Call(window, "stopScanningButton_Click", Private.Get<Button>(window, "stopScanningButton"), EventArgs.Empty));
             await scan;
 
