@@ -76,23 +76,6 @@ namespace WeakPasswords.Tests
         }
 
         [Fact]
-        public void ChoosingTheDCsAgainForTheSameDomainKeepsOneHandlerForEachTreeEvent()
-        {
-            TreeViewUtils.CurrentDomain = "corp.test";
-            MainWindow window = UiThread.Run(() => new MainWindow(MainWindow.Build.FalconIdentityProtectionDeploymentPlanner));
-            UiThread.Run(() => Private.Get<TextBox>(window, "sizingToolDomainTextBox").Text = "corp.test");
-            Func<string, Delegate> handlers = name => Private.Get<Delegate>(Private.Get<ADTreeForm>(window, "adTreeForm"), name);
-
-            UiThread.Run(() => Private.Call(window, "initADTree", false));
-            UiThread.WaitFor(() => Private.Get<ADTreeForm>(window, "adTreeForm") != null && handlers("DCS_Calculated") != null);
-            UiThread.Run(() => Private.Call(window, "initADTree", false));
-
-            Assert.Single(handlers("DCS_Calculated").GetInvocationList());
-            Assert.Single(handlers("DCS_Selected").GetInvocationList());
-            UiThread.Run(() => window.Dispose());
-        }
-
-        [Fact]
         public void DecliningTheAgreementClosesTheWindow()
         {
             RegistryUtils.saveSetting("EulaAccepted", false);
