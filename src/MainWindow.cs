@@ -764,24 +764,21 @@ namespace WeakPasswords
                 {
                     this.adTreeForm.StartPosition = FormStartPosition.CenterParent;
                     this.adTreeForm.ShowDialog(this);
-                    label_ChooseDC.Enabled = true;
-                    showADTreePictureBox.Enabled = true;
-                    nextButton.Enabled = true;
-                    textedBackButton.Enabled = true;
                 }
             }
             catch (Exception e)
             {
                 Logger.WriteLine("Deployment planner failed with error {0}", e.Message);
+            }
+            finally
+            {
+                // The controls come back whether the tree was shown or building it failed.
                 if (showADTreeForm)
                 {
-                    uiThreadInvoke(() =>
-                    {
-                        label_ChooseDC.Enabled = true;
-                        showADTreePictureBox.Enabled = true;
-                        nextButton.Enabled = true;
-                        textedBackButton.Enabled = true;
-                    });
+                    label_ChooseDC.Enabled = true;
+                    showADTreePictureBox.Enabled = true;
+                    nextButton.Enabled = true;
+                    textedBackButton.Enabled = true;
                 }
             }
         }
