@@ -20,9 +20,6 @@ using System.Xml.Serialization;
 
 using Preempt.ActiveDirectory;
 
-using WeakPasswords;
-
-using StateMachine = WeakPasswords.StateMachine;
 using WeakPasswords.Controls;
 using System.Management;
 using System.Resources;
