@@ -11,7 +11,7 @@ namespace WeakPasswords
     {
         private System.ComponentModel.IContainer components = null;
         private Button OkButton;
-        private Label label1;
+        private Label messageLabel;
 
         public MachineScanningWarning(MainWindow mainWindow)
         {
@@ -36,7 +36,7 @@ namespace WeakPasswords
         private void InitializeComponent()
         {
             this.OkButton = new Button();
-            this.label1 = new Label();
+            this.messageLabel = new Label();
             this.SuspendLayout();
             // 
             // OkButton
@@ -56,14 +56,14 @@ namespace WeakPasswords
             this.OkButton.UseVisualStyleBackColor = false;
             this.OkButton.Click += new EventHandler(this.OkButton_Click);
             // 
-            // label1
+            // messageLabel
             // 
-            this.label1.Font = new Font("Segoe UI Semibold", 12F, FontStyle.Bold);
-            this.label1.Location = new Point(12, 9);
-            this.label1.Name = "label1";
-            this.label1.Size = new Size(351, 78);
-            this.label1.TabIndex = 1;
-            this.label1.Text = "The scan reaches every computer counted. Make sure you are allowed to scan them before you go on.";
+            this.messageLabel.Font = new Font("Segoe UI Semibold", 12F, FontStyle.Bold);
+            this.messageLabel.Location = new Point(12, 9);
+            this.messageLabel.Name = "messageLabel";
+            this.messageLabel.Size = new Size(351, 78);
+            this.messageLabel.TabIndex = 1;
+            this.messageLabel.Text = "The scan reaches every computer counted. Make sure you are allowed to scan them before you go on.";
             // 
             // MachineScanningWarning
             // 
@@ -71,7 +71,7 @@ namespace WeakPasswords
             this.AutoScaleMode = AutoScaleMode.Font;
             this.BackColor = Color.White;
             this.ClientSize = new Size(382, 164);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.messageLabel);
             this.Controls.Add(this.OkButton);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;

@@ -40,7 +40,7 @@ namespace WeakPasswords
         private Panel sizingToolDescribeTestsPanel;
         private Label label_DescribeTests;
         private PictureBox pictureBox_SizingToolCheckingRequirements;
-        private Label label45;
+        private Label label_CheckingRequirements;
         private Button button_SizingToolClose;
 
         private Panel sizingToolChooseHowLongPanel;
@@ -62,7 +62,7 @@ namespace WeakPasswords
         private Panel sizingToolResultsAreInPanel;
         private Label label_ResultsAreIn;
         private PictureBox downloadResultsPictureBox;
-        private Button button1;
+        private Button downloadResultsButton;
         private WebBrowser sizingToolWebBrowser;
         private Label label_ThankYou;
         private Button lastWindowSaveResultsButton;
@@ -73,7 +73,7 @@ namespace WeakPasswords
         private ToggleButton LocalAdminsToggleButton;
         private LinkLabel OUsOptionsLabel;
         private PictureBox external_Link_PictureBox;
-        private PictureBox pictureBox11;
+        private PictureBox OUsOptionsPictureBox;
         private Label ComputersNumberLabel;
 
         private void InitializeComponent()
@@ -108,7 +108,7 @@ namespace WeakPasswords
             this.sizingToolDescribeTestsPanel = new Panel();
             this.label_DescribeTests = new Label();
             this.pictureBox_SizingToolCheckingRequirements = new PictureBox();
-            this.label45 = new Label();
+            this.label_CheckingRequirements = new Label();
             this.button_SizingToolClose = new Button();
             this.sizingToolChooseHowLongPanel = new Panel();
             this.sizingToolHowLongWhitePanel = new Panel();
@@ -128,7 +128,7 @@ namespace WeakPasswords
             this.sizingToolResultsAreInPanel = new Panel();
             this.label_ResultsAreIn = new Label();
             this.downloadResultsPictureBox = new PictureBox();
-            this.button1 = new Button();
+            this.downloadResultsButton = new Button();
             this.sizingToolWebBrowser = new WebBrowser();
             this.label_ThankYou = new Label();
             this.lastWindowSaveResultsButton = new Button();
@@ -138,7 +138,7 @@ namespace WeakPasswords
             this.LocalAdminsToggleButton = new ToggleButton();
             this.OUsOptionsLabel = new LinkLabel();
             this.external_Link_PictureBox = new PictureBox();
-            this.pictureBox11 = new PictureBox();
+            this.OUsOptionsPictureBox = new PictureBox();
             this.ComputersNumberLabel = new Label();
             this.headerPanel.SuspendLayout();
             this.progressPanel.SuspendLayout();
@@ -159,7 +159,7 @@ namespace WeakPasswords
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox_SizingToolCheckingRequirements)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.downloadResultsPictureBox)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.external_Link_PictureBox)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.pictureBox11)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.OUsOptionsPictureBox)).BeginInit();
             this.SuspendLayout();
             // 
             // headerPanel
@@ -337,7 +337,7 @@ namespace WeakPasswords
             this.sizingToolChooseDCPanel.Controls.Add(this.sizingToolChooseDomainWhitePanel);
             this.sizingToolChooseDCPanel.Controls.Add(this.sizingToolDescribeTestsPanel);
             this.sizingToolChooseDCPanel.Controls.Add(this.pictureBox_SizingToolCheckingRequirements);
-            this.sizingToolChooseDCPanel.Controls.Add(this.label45);
+            this.sizingToolChooseDCPanel.Controls.Add(this.label_CheckingRequirements);
             this.sizingToolChooseDCPanel.Controls.Add(this.button_SizingToolClose);
             this.sizingToolChooseDCPanel.Location = new Point(0, 0);
             this.sizingToolChooseDCPanel.Name = "sizingToolChooseDCPanel";
@@ -441,15 +441,15 @@ namespace WeakPasswords
             this.pictureBox_SizingToolCheckingRequirements.TabIndex = 2;
             this.pictureBox_SizingToolCheckingRequirements.TabStop = false;
             // 
-            // label45
+            // label_CheckingRequirements
             // 
-            this.label45.Font = new Font("Segoe UI Semibold", 12F, FontStyle.Bold);
-            this.label45.Location = new Point(40, 190);
-            this.label45.Name = "label45";
-            this.label45.Size = new Size(780, 100);
-            this.label45.TabIndex = 3;
-            this.label45.Text = "Checking the minimum requirements...";
-            this.label45.TextAlign = ContentAlignment.TopCenter;
+            this.label_CheckingRequirements.Font = new Font("Segoe UI Semibold", 12F, FontStyle.Bold);
+            this.label_CheckingRequirements.Location = new Point(40, 190);
+            this.label_CheckingRequirements.Name = "label_CheckingRequirements";
+            this.label_CheckingRequirements.Size = new Size(780, 100);
+            this.label_CheckingRequirements.TabIndex = 3;
+            this.label_CheckingRequirements.Text = "Checking the minimum requirements...";
+            this.label_CheckingRequirements.TextAlign = ContentAlignment.TopCenter;
             // 
             // button_SizingToolClose
             // 
@@ -637,7 +637,7 @@ namespace WeakPasswords
             this.sizingToolResultsAreInPanel.BackColor = Color.White;
             this.sizingToolResultsAreInPanel.Controls.Add(this.label_ResultsAreIn);
             this.sizingToolResultsAreInPanel.Controls.Add(this.downloadResultsPictureBox);
-            this.sizingToolResultsAreInPanel.Controls.Add(this.button1);
+            this.sizingToolResultsAreInPanel.Controls.Add(this.downloadResultsButton);
             this.sizingToolResultsAreInPanel.Location = new Point(0, 0);
             this.sizingToolResultsAreInPanel.Name = "sizingToolResultsAreInPanel";
             this.sizingToolResultsAreInPanel.Size = new Size(860, 60);
@@ -665,21 +665,21 @@ namespace WeakPasswords
             this.downloadResultsPictureBox.TabStop = false;
             this.downloadResultsPictureBox.Click += new System.EventHandler(this.downloadResultsPictureBox_Click);
             // 
-            // button1
+            // downloadResultsButton
             // 
-            this.button1.BackColor = Color.FromArgb(44, 52, 62);
-            this.button1.Cursor = Cursors.Hand;
-            this.button1.FlatAppearance.BorderSize = 0;
-            this.button1.FlatStyle = FlatStyle.Flat;
-            this.button1.Font = new Font("Segoe UI Semibold", 10.5F, FontStyle.Bold);
-            this.button1.ForeColor = Color.White;
-            this.button1.Location = new Point(670, 12);
-            this.button1.Name = "button1";
-            this.button1.Size = new Size(150, 37);
-            this.button1.TabIndex = 2;
-            this.button1.Text = "Download Results";
-            this.button1.UseVisualStyleBackColor = false;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.downloadResultsButton.BackColor = Color.FromArgb(44, 52, 62);
+            this.downloadResultsButton.Cursor = Cursors.Hand;
+            this.downloadResultsButton.FlatAppearance.BorderSize = 0;
+            this.downloadResultsButton.FlatStyle = FlatStyle.Flat;
+            this.downloadResultsButton.Font = new Font("Segoe UI Semibold", 10.5F, FontStyle.Bold);
+            this.downloadResultsButton.ForeColor = Color.White;
+            this.downloadResultsButton.Location = new Point(670, 12);
+            this.downloadResultsButton.Name = "downloadResultsButton";
+            this.downloadResultsButton.Size = new Size(150, 37);
+            this.downloadResultsButton.TabIndex = 2;
+            this.downloadResultsButton.Text = "Download Results";
+            this.downloadResultsButton.UseVisualStyleBackColor = false;
+            this.downloadResultsButton.Click += new System.EventHandler(this.downloadResultsButton_Click);
             // 
             // sizingToolWebBrowser
             // 
@@ -735,7 +735,7 @@ namespace WeakPasswords
             this.panelTwo.Controls.Add(this.LocalAdminsToggleButton);
             this.panelTwo.Controls.Add(this.OUsOptionsLabel);
             this.panelTwo.Controls.Add(this.external_Link_PictureBox);
-            this.panelTwo.Controls.Add(this.pictureBox11);
+            this.panelTwo.Controls.Add(this.OUsOptionsPictureBox);
             this.panelTwo.Controls.Add(this.ComputersNumberLabel);
             this.panelTwo.Location = new Point(0, 0);
             this.panelTwo.Name = "panelTwo";
@@ -783,17 +783,17 @@ namespace WeakPasswords
             this.external_Link_PictureBox.TabIndex = 3;
             this.external_Link_PictureBox.TabStop = false;
             // 
-            // pictureBox11
+            // OUsOptionsPictureBox
             // 
-            this.pictureBox11.Cursor = Cursors.Hand;
-            this.pictureBox11.Image = Resources.Info;
-            this.pictureBox11.Location = new Point(330, 96);
-            this.pictureBox11.Name = "pictureBox11";
-            this.pictureBox11.Size = new Size(20, 20);
-            this.pictureBox11.SizeMode = PictureBoxSizeMode.StretchImage;
-            this.pictureBox11.TabIndex = 4;
-            this.pictureBox11.TabStop = false;
-            this.pictureBox11.Click += new System.EventHandler(this.pictureBox11_Click);
+            this.OUsOptionsPictureBox.Cursor = Cursors.Hand;
+            this.OUsOptionsPictureBox.Image = Resources.Info;
+            this.OUsOptionsPictureBox.Location = new Point(330, 96);
+            this.OUsOptionsPictureBox.Name = "OUsOptionsPictureBox";
+            this.OUsOptionsPictureBox.Size = new Size(20, 20);
+            this.OUsOptionsPictureBox.SizeMode = PictureBoxSizeMode.StretchImage;
+            this.OUsOptionsPictureBox.TabIndex = 4;
+            this.OUsOptionsPictureBox.TabStop = false;
+            this.OUsOptionsPictureBox.Click += new System.EventHandler(this.OUsOptionsPictureBox_Click);
             // 
             // ComputersNumberLabel
             // 
@@ -892,7 +892,7 @@ namespace WeakPasswords
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox_SizingToolCheckingRequirements)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.downloadResultsPictureBox)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.external_Link_PictureBox)).EndInit();
-            ((System.ComponentModel.ISupportInitialize)(this.pictureBox11)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.OUsOptionsPictureBox)).EndInit();
             this.ResumeLayout(false);
         }
     }

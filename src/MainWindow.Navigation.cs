@@ -190,8 +190,8 @@ namespace WeakPasswords
                     uiThreadInvoke(() =>
                     {
                         this.pictureBox_SizingToolCheckingRequirements.Visible = false;
-                        this.label45.TextAlign = System.Drawing.ContentAlignment.TopLeft;
-                        this.label45.Text = message;
+                        this.label_CheckingRequirements.TextAlign = System.Drawing.ContentAlignment.TopLeft;
+                        this.label_CheckingRequirements.Text = message;
                         this.button_SizingToolClose.Visible = true;
                     });
                     return false;
@@ -203,8 +203,8 @@ namespace WeakPasswords
             uiThreadInvoke(() =>
             {
                 this.pictureBox_SizingToolCheckingRequirements.Visible = false;
-                this.label45.TextAlign = System.Drawing.ContentAlignment.TopLeft;
-                this.label45.Text = "An error has occurred, please contact Falcon Identity Protection Support or try again";
+                this.label_CheckingRequirements.TextAlign = System.Drawing.ContentAlignment.TopLeft;
+                this.label_CheckingRequirements.Text = "An error has occurred, please contact Falcon Identity Protection Support or try again";
                 this.button_SizingToolClose.Visible = true;
             });
 
@@ -531,7 +531,7 @@ namespace WeakPasswords
             OUsOptionsLabel.Enabled = (sender as ToggleButton).Checked;
         }
 
-        private void pictureBox11_Click(object sender, EventArgs e)
+        private void OUsOptionsPictureBox_Click(object sender, EventArgs e)
         {
             // The cast gives null for a click on the picture box, so the handler gets null event
             // args. It does not read them.
@@ -591,7 +591,7 @@ namespace WeakPasswords
             downloadResultsPictureBox_Click(null, null);
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void downloadResultsButton_Click(object sender, EventArgs e)
         {
             downloadResultsPictureBox_Click(null, null);
         }

@@ -13,7 +13,7 @@ namespace WeakPasswords
         private System.ComponentModel.IContainer components = null;
         private Button CloseButton;
         private Button SaveResultsButton;
-        private Label label1;
+        private Label messageLabel;
 
         [DllImport("user32.dll")]
         public static extern int SendMessage(IntPtr hWnd,
@@ -81,7 +81,7 @@ namespace WeakPasswords
         {
             this.CloseButton = new Button();
             this.SaveResultsButton = new Button();
-            this.label1 = new Label();
+            this.messageLabel = new Label();
             this.SuspendLayout();
             // 
             // CloseButton
@@ -118,15 +118,15 @@ namespace WeakPasswords
             this.SaveResultsButton.UseVisualStyleBackColor = false;
             this.SaveResultsButton.Click += new EventHandler(this.SaveResultsButton_Click);
             // 
-            // label1
+            // messageLabel
             // 
-            this.label1.Font = new Font("Segoe UI Semibold", 12F, FontStyle.Bold);
-            this.label1.Location = new Point(12, 9);
-            this.label1.Name = "label1";
-            this.label1.Size = new Size(351, 78);
-            this.label1.TabIndex = 41;
-            this.label1.Text = "To avoid losing the results, make sure to download them before closing the application.";
-            this.label1.MouseDown += new MouseEventHandler(this.SaveResultsPopUp_MouseDown);
+            this.messageLabel.Font = new Font("Segoe UI Semibold", 12F, FontStyle.Bold);
+            this.messageLabel.Location = new Point(12, 9);
+            this.messageLabel.Name = "messageLabel";
+            this.messageLabel.Size = new Size(351, 78);
+            this.messageLabel.TabIndex = 41;
+            this.messageLabel.Text = "To avoid losing the results, make sure to download them before closing the application.";
+            this.messageLabel.MouseDown += new MouseEventHandler(this.SaveResultsPopUp_MouseDown);
             // 
             // SaveResultsPopUp
             // 
@@ -134,7 +134,7 @@ namespace WeakPasswords
             this.AutoScaleMode = AutoScaleMode.Font;
             this.BackColor = Color.White;
             this.ClientSize = new Size(382, 164);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.messageLabel);
             this.Controls.Add(this.CloseButton);
             this.Controls.Add(this.SaveResultsButton);
             this.FormBorderStyle = FormBorderStyle.None;

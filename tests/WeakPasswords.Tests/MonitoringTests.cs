@@ -206,7 +206,7 @@ namespace WeakPasswords.Tests
 
             Assert.False((bool)Private.Call(window, "userCanReadPerformanceCounters"));
 
-            Assert.StartsWith("An error has occurred", UiThread.Run(() => Private.Get<Label>(window, "label45").Text));
+            Assert.StartsWith("An error has occurred", UiThread.Run(() => Private.Get<Label>(window, "label_CheckingRequirements").Text));
             UiThread.Run(() => window.Dispose());
         }
 
