@@ -265,11 +265,11 @@ namespace WeakPasswords
 
             // One "NA" row is added per unavailable DC. The inner call logs every unavailable DC
             // on each pass, so with n unavailable DCs the log holds n squared lines.
-            foreach (string un in unAvailableDcs.Keys)
+            foreach (string dc in unAvailableDcs.Keys)
             {
                 //To identify which DCs had connection errors and not just Credentials
-                unAvailableDcs.forEach(unAvailableDcs => Logger.WriteLine("UNAVAILABLE DC IN PROCESS RESULTS: " + unAvailableDcs.Key));
-                resultsDictionaryList.Add(createUnavailableDcsResultsDictionary(un));
+                unAvailableDcs.forEach(unavailableDc => Logger.WriteLine("UNAVAILABLE DC IN PROCESS RESULTS: " + unavailableDc.Key));
+                resultsDictionaryList.Add(createUnavailableDcsResultsDictionary(dc));
             }
 
             Logger.WriteLine("[SizingTool] Finished processing results...");
@@ -788,10 +788,10 @@ namespace WeakPasswords
             try
             {
                 Logger.WriteLine("About to retrieve rootDSE for {0}", TreeViewUtils.CurrentDomain);
-                DirectoryEntry ldapConnection = new DirectoryEntry(string.Format("LDAP://{0}/RootDSE", TreeViewUtils.CurrentDomain));
+                DirectoryEntry rootDSE = new DirectoryEntry(string.Format("LDAP://{0}/RootDSE", TreeViewUtils.CurrentDomain));
                 // Reading RootDSE gives the domain's default naming context; the account counts
                 // are searched under that context.
-                string defaultNamingContext = ldapConnection.Properties["defaultNamingContext"].Value.ToString();
+                string defaultNamingContext = rootDSE.Properties["defaultNamingContext"].Value.ToString();
                 Logger.WriteLine("rootDSE defaultNamingContext: {0}", defaultNamingContext);
 
                 DirectoryEntry de = new DirectoryEntry("LDAP://" + defaultNamingContext);

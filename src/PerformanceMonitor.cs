@@ -203,9 +203,9 @@ namespace WeakPasswords
             bool cpuCompliant = (maxCpuLoadInBusiestIndex + (busiestLoad / NumberOfCores)) < threshold;
             if (!cpuCompliant)
             {
-                int currentTotalCpuLoad = (int)Math.Ceiling((maxCpuLoadInBusiestIndex * NumberOfCores + busiestLoad) / threshold);
-                Logger.WriteLine("[PerformanceMonitor] {0} Total cores required: {1}", DomainController, currentTotalCpuLoad);
-                additionalCoresRequired = currentTotalCpuLoad - NumberOfCores;
+                int totalCoresRequired = (int)Math.Ceiling((maxCpuLoadInBusiestIndex * NumberOfCores + busiestLoad) / threshold);
+                Logger.WriteLine("[PerformanceMonitor] {0} Total cores required: {1}", DomainController, totalCoresRequired);
+                additionalCoresRequired = totalCoresRequired - NumberOfCores;
             }
 
             return cpuCompliant;
