@@ -286,7 +286,6 @@ namespace WeakPasswords
 
         private void handleUserWaitingUI()
         {
-            var panelTwoControlls = PanelTwoControls();
             List<string> checkedPaths = new List<string>();
             getNumberOfTotalComputersInCheckedNodes(checkedPaths);
             showNumberOfComputers();
@@ -322,12 +321,10 @@ namespace WeakPasswords
 
         internal int numberOfTotalComputers()
         {
-            DateTime now = DateTime.Now;
             // lastLogonTimestamp is stored as a Windows file time, so the cutoff 30 days back is
             // turned into a FILETIME before it goes into the filter. This attribute only counts
             // machines active in about the last 30 days.
-            DateTime nowMonthsAgo = now.AddDays(-30D);
-            long filterADDate = nowMonthsAgo.ToFileTime();
+            long filterADDate = DateTime.Now.AddDays(-30D).ToFileTime();
             string path = "LDAP://" + starterDomainInput.Text;
             DirectoryEntry directoryEntry = new DirectoryEntry(path);
             var directorySearcher = new DirectorySearcher(directoryEntry)
@@ -490,12 +487,11 @@ namespace WeakPasswords
                 errMessage = string.Format("{0}\n\nClick OK to go back to the previous screen.", error.Message);
             }
             ErrorBox errorBox = new ErrorBox(errMessage);
-            DialogResult result = DialogResult.OK;
             uiThreadInvoke(() =>
             {
                 // Shown modally on the UI thread. The worker waits for it to close before going
                 // back a step.
-                result = errorBox.ShowDialog(this);
+                errorBox.ShowDialog(this);
             });
             moveBack(null, null);
         }

@@ -614,7 +614,7 @@ namespace WeakPasswords
 
         private void popPermissionDeniedErrorBox()
         {
-            ErrorBox msg = new ErrorBox(string.Format("User does not have permissions to run the Deployment Planner,\nplease try again with the correct permissions."), false);
+            ErrorBox msg = new ErrorBox("User does not have permissions to run the Deployment Planner,\nplease try again with the correct permissions.", false);
             uiThreadInvoke(() =>
             {
                 msg.ShowDialog();
@@ -922,8 +922,6 @@ namespace WeakPasswords
 
         private void stopScanningButton_Click(object sender, EventArgs e)
         {
-            Button stopScanningButton = (sender as Button);
-
             stopScanningButton.Visible = false;
 
             if (!timerIsDown)
@@ -961,10 +959,9 @@ namespace WeakPasswords
 
         private void downloadResultsPictureBox_Click(object sender, EventArgs e)
         {
-            DateTime currentDateTime = DateTime.Today;
             // The file name uses the culture's short date with slashes replaced; other date
             // separators are kept as they are.
-            string fileTimeStamp = currentDateTime.ToShortDateString().Replace('/', '_');
+            string fileTimeStamp = DateTime.Today.ToShortDateString().Replace('/', '_');
 
             SaveFileDialog saveZip = new SaveFileDialog();
             saveZip.Filter = "ZIP File|*.zip";

@@ -147,13 +147,11 @@ namespace WeakPasswords
         internal void checkCompatability(float threshold)
         {
             Logger.WriteLine("[PerformanceMonitor] Checking compatability of {0}", DomainController);
-            float maxWorkingSetSize = 0;
             Logger.WriteLine("[PerformanceMonitor] Threshold: {0}", threshold);
             Utils.forEach(PerformanceCounters, perfCounter => perfCounter.calcAvg());
 
             AverageCPU_Usage = getCounterAverageByName("% Processor Time");
-            float maxCpuLoad = getCounterMaximumAverageByName("% Processor Time");
-            maxWorkingSetSize = getCounterMaximumAverageByName("Working Set") / 1024 / 1024 + 200; //Adding a few MB for buffers
+            float maxWorkingSetSize = getCounterMaximumAverageByName("Working Set") / 1024 / 1024 + 200; //Adding a few MB for buffers
             Logger.WriteLine("[PerformanceMonitor] Maximum Working Set in MB: {0}", maxWorkingSetSize);
             dcAgentRamCompliant = ((maxWorkingSetSize + 1024) / TotalMemoryInMB) < threshold;
             if (!dcAgentRamCompliant)
@@ -248,7 +246,7 @@ namespace WeakPasswords
 
         private float getCounterAverageByName(string counterName)
         {
-            return (float)(PerformanceCounters.Where(counter => counter.counterName.Equals(counterName))).First().Average;
+            return (PerformanceCounters.Where(counter => counter.counterName.Equals(counterName))).First().Average;
         }
 
         public void sample()

@@ -46,7 +46,7 @@ namespace WeakPasswords.Controls
                     ? new Rectangle(Width - outerRoundRectHeight - 16/2, 16/2, outerRoundRectHeight,
                         outerRoundRectHeight)
                     : new Rectangle(16/2, 16/2, outerRoundRectHeight, outerRoundRectHeight);
-                e.Graphics.FillEllipse(Checked ? Brushes.White : Brushes.White, loc);
+                e.Graphics.FillEllipse(Brushes.White, loc);
             }
         }
     }
