@@ -36,7 +36,7 @@ namespace WeakPasswords
                 // Asks the window to act as if the left button went down on its caption, so the
                 // form can be dragged by this header. ReleaseCapture must come first so the
                 // control gives up the mouse and the window takes the drag.
-                SendMessage(this.Handle, WM_NCLBUTTONDOWN, 0x2, 0);
+                SendMessage(this.Handle, WM_NCLBUTTONDOWN, SaveResultsPopUp.HT_CAPTION, 0);
             }
         }
 

@@ -351,7 +351,7 @@ namespace WeakPasswords
             }
             // A DC with under 10 GB free is only logged; it is still sampled and still added to
             // the results.
-            if (monitor.FreeHDDInGB < 10)
+            if (monitor.FreeHDDInGB < FREE_SPACE_REQUIRED_IN_HARD_DISK_IN_GB)
             {
                 Logger.WriteLine(
                         "{0} has only {1}GB free in hard disk, in order to install DC-Sensor at least {2}GB free is required",
